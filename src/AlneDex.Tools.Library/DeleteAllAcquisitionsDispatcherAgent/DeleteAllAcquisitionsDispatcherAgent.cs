@@ -78,11 +78,6 @@ namespace Fenlalio.Communication.Library.DeleteAllAcquisitionsDispatcherAgent
 
                         businessTransactionAppAnnualPurchasingPlanNADeleteAll.Execute();
 
-                        #region Update AsyncRequest
-                        asyncRequest.State = AsyncRequestStateEnum.Processed;
-                        AsyncRequest.Repository.Save(asyncRequest);
-                        #endregion
-
                         if (businessTransactionAppAnnualPurchasingPlanNADeleteAll.Output.QueryResult == null)
                         {
                             AddErrorsToDeliveryReportList(deliveryReportList, primaryRecipient, string.Format("Error Deleting All AnnualPurchasingAPPNA from App{0}", appId.ToString()));
@@ -95,6 +90,11 @@ namespace Fenlalio.Communication.Library.DeleteAllAcquisitionsDispatcherAgent
                         }
                         else
                         {
+                            #region Update AsyncRequest
+                            asyncRequest.State = AsyncRequestStateEnum.Processed;
+                            AsyncRequest.Repository.Save(asyncRequest);
+                            #endregion
+
                             AddSuccessToDeliveryReportList(deliveryReportList, primaryRecipient, AcknowledgeTypeEnum.SuccessAsync);
                         }
                     }
