@@ -1,7 +1,6 @@
 // Stand-in for the Fenlalio framework and common library; a repository in memory replaces the database.
 using System;
 using System.Collections.Generic;
-using Fenlalio.CommonLibrary.Entities.Common;
 using Fenlalio.CommonLibrary.Entities.Communications;
 
 namespace Fenlalio.Communication.Library.DispatcherAgent
@@ -41,7 +40,6 @@ namespace Fenlalio.CommonLibrary.Entities.Communications
 
     public class CommunicationAddress
     {
-        public List<GeneratedField> Fields { get; set; }
     }
 
     public class DeliveryReport
@@ -60,10 +58,6 @@ namespace Fenlalio.CommonLibrary.Entities.Communications
 
 namespace Fenlalio.CommonLibrary.Entities.Common
 {
-    public class GeneratedField
-    {
-    }
-
     public class Entity<T> where T : Entity<T>
     {
         public static readonly Repository<T> Repository = new Repository<T>();

@@ -35,8 +35,6 @@ namespace Fenlalio.Communication.Library.DeleteAllAcquisitionsDispatcherAgent
             }
             else
             {
-                List<GeneratedField> destinationConfigurationList = primaryRecipient.Fields;
-
                 XmlDocument xmlData = new XmlDocument();
                 xmlData.LoadXml(item.ContentData);
 
